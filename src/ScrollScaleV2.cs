@@ -5,6 +5,10 @@ using Tween;
 using Hive;
 using TouchScript.Gestures;
 
+public enum Border {Top, Bottom, Left, Right};
+
+public delegate void BorderReachedHandler(object sender, Border border);
+
 [RequireComponent(typeof(RectTransform))]
 [RequireComponent(typeof(TransformGesture))]
 public class ScrollScaleV2 : MonoBehaviour 

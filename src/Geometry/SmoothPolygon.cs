@@ -1,7 +1,13 @@
 using System.Collections.Generic;
+using Clipper2Lib;
 using UnityEngine;
 
 namespace Geometry {
+	public enum MeshBuilderAutoshape {
+		None,
+		TriangleStrip
+	}
+
 	/// <summary>
 	/// Collects vertex data for a single submesh; Uvs and Colors always get one entry per vertex so
 	/// every list stays the same length.
@@ -355,6 +361,53 @@ namespace Geometry {
 			RebuildMesh();
 
 			_dirty = false;
+		}
+	}
+
+	/// <summary>
+	/// The polygons, less the holes, triangulated into one mesh that the MeshFilter shows.
+	/// </summary>
+	public class SmoothPolygon : SmoothPolygonMeshBase {
+		private readonly MeshBuilder _builder = new MeshBuilder();
+
+		protected override void RebuildMesh() {
+			var polygons = new PathsD();
+			foreach (var polygon in _polygons) {
+				polygons.Add(ToPath(ReshaperEnabled ? ReshapePolygon(polygon, ReshaperThreshold) : polygon));
+			}
+			var holes = new PathsD();
+			foreach (var hole in _holes) {
+				holes.Add(ToPath(hole));
+			}
+
+			_builder.Clear();
+			PathsD triangles;
+			var area = Clipper.Difference(polygons, holes, FillRule.NonZero, 4);
+			if (Clipper.Triangulate(area, 4, out triangles, true) == TriangulateResult.success) {
+				foreach (var triangle in triangles) {
+					int first = _builder.Vertices.Count;
+					foreach (var point in triangle) {
+						_builder.AddVertex(new Vector3((float)point.x, (float)point.y));
+					}
+					// Clockwise, as the polygons are given.
+					bool clockwise = !Clipper.IsPositive(triangle);
+					_builder.AddTriangle(first, clockwise ? first + 1 : first + 2, clockwise ? first + 2 : first + 1);
+				}
+			}
+
+			if (_mesh == null) {
+				_mesh = new Mesh();
+			}
+			_builder.Fill(_mesh);
+			MeshFilter.mesh = _mesh;
+		}
+
+		private static PathD ToPath(Vector3[] points) {
+			var path = new PathD(points.Length);
+			foreach (var point in points) {
+				path.Add(new PointD(point.x, point.y));
+			}
+			return path;
 		}
 	}
 }

@@ -5,6 +5,11 @@ using SmartLocalization;
 
 namespace PixelArt.JoinPoints
 { 
+    public interface OnShowInterstitialCompleteImageJP
+    {
+        void ShowInterstitialCompleteImage(Action<bool> cb);
+    }
+
     public class OnShowInterstitialCompleteImageJPD : JoinPointDefinition<OnShowInterstitialCompleteImageJP>
     {
         protected override void invokeListener(OnShowInterstitialCompleteImageJP listener, object[] args)

@@ -4,6 +4,11 @@ using SmartLocalization;
 
 namespace PixelArt.JoinPoints
 { 
+    public interface OnStartGameplayJP
+    {
+        void StartGameplay();
+    }
+
     public class OnStartGameplayJPD : JoinPointDefinition<OnStartGameplayJP>
     {
         /// <summary>
