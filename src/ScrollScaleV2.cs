@@ -342,11 +342,14 @@ public class ScrollScaleV2 : MonoBehaviour
 			: ((Borders.width - this.ScreenSize.x) * (minEdge ? .5f: -.5f)) - Borders.x - _startedPosition.x;
 		float position = vertical ? _offsetAbsolute.y : _offsetAbsolute.x;
 
-		// Only overshoot past a min edge is capped; on the other edge the difference is negative
-		// and is never capped.
+		// The overshoot past either edge is capped to ElasticZone.
 		if (position - border > ElasticZone)
 		{
 			position = border + ElasticZone;
+		}
+		else if (border - position > ElasticZone)
+		{
+			position = border - ElasticZone;
 		}
 
 		if (vertical)
