@@ -48,11 +48,11 @@ public class Confetti : Singleton<Confetti>
         transform.Translate(-150 * _dispersionMultipler, 70 * _dispersionMultipler, 0);
         yield return new WaitForSeconds(1);
 
-        // ended runs before _started is cleared, so calling Explode from inside ended is ignored.
+        // _started is cleared before ended runs, so ended may start a new burst.
+        _started = false;
+
         if (ended != null)
             ended();
-
-        _started = false;
     }
 
     void PlayFireworksFx()
