@@ -4,7 +4,7 @@ public class BGColorInverter : MonoBehaviour
 {
     [SerializeField]
     tk2dBaseSprite _sprite;
-    float grayscale;
+    float grayscale = -1f;
 
     void Update ()
     {
@@ -13,8 +13,8 @@ public class BGColorInverter : MonoBehaviour
 
     void SwitchColor()
     {
-        // Recomputes only when grayscale changes. Because the field starts at 0, a black
-        // background at start leaves the sprite untouched.
+        // Recomputes only when grayscale changes. The field starts below any real grayscale, so
+        // the first frame always sets the sprite.
         if (Game.Instance.WorldCamera.backgroundColor.grayscale != grayscale)
         {
             grayscale = Game.Instance.WorldCamera.backgroundColor.grayscale;
