@@ -194,9 +194,9 @@ public class ScrollScaleV2 : MonoBehaviour
 		case Gesture.GestureState.Changed:
 			_prevPoint = _currentPoint;
 			_currentPoint = GetCurrentPoint();
-			// The world-space drag is taken into local space so the offset matches localPosition
-			// units.
-			_offsetAbsolute = transform.worldToLocalMatrix.MultiplyVector(_currentPoint - _startedPoint);
+			// The world-space drag is taken into the parent's space so the offset matches
+			// localPosition units.
+			_offsetAbsolute = ToParentSpace(_currentPoint - _startedPoint);
 
 			CheckBorders();
 
@@ -251,8 +251,13 @@ public class ScrollScaleV2 : MonoBehaviour
 	private void CacheOffset()
 	{
 		// Circular buffer; once full, the oldest step is overwritten.
-		_lastOffsets[_lastOffsetIdx++] = _currentPoint - _prevPoint;
+		_lastOffsets[_lastOffsetIdx++] = ToParentSpace(_currentPoint - _prevPoint);
 		if (_lastOffsetIdx >= _lastOffsets.Length) _lastOffsetIdx = 0;
+	}
+
+	private Vector2 ToParentSpace(Vector2 worldOffset)
+	{
+		return _transform.parent == null ? worldOffset : (Vector2)_transform.parent.worldToLocalMatrix.MultiplyVector(worldOffset);
 	}
 
 	private float BorderTop { get { return ((Borders.height - this.ScreenSize.y) * -.5f) - Borders.y; } }

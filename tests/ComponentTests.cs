@@ -159,6 +159,24 @@ public class ScrollTests : GameTest
         Engine.Frames(70);
         Assert.Equal(new Vector3(-100, 100), _scroll.transform.localPosition);
     }
+
+    [Fact]
+    public void ScaledContentMovesInItsParentsUnits()
+    {
+        _scroll.Borders = new Rect(0, 0, 10000, 10000);
+        Drag(10, 20);
+        Engine.Frames(60);
+        float fling = X;
+
+        var canvas = new GameObject("Canvas").transform;
+        canvas.localScale = new Vector3(2, 2, 1);
+        _scroll.transform.SetParent(canvas);
+        _scroll.transform.localScale = new Vector3(3, 3, 1);
+        _scroll.JumpTo(Vector2.zero, false);
+        Assert.Equal(10f, Drag(10, 20));
+        Engine.Frames(60);
+        Assert.Equal(fling / 2, X, 3);
+    }
 }
 
 public class EffectTests : GameTest
