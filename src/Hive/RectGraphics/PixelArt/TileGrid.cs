@@ -61,7 +61,7 @@ namespace Hive.RectGraphics.PixelArt
 				for (int j = 0; j <= h; j++)
 				for (int l = 0; l <= w; l++)
 				{
-					res[i] = patter [l % 2, j % 2];
+					res[i] = patter [j % 2, l % 2];
 					i++;
 				}
 				return res;
