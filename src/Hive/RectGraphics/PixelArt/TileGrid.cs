@@ -16,7 +16,7 @@ namespace Hive.RectGraphics.PixelArt
 			/// Returns (w+1)*(h+1) row-major grid corners; a 2x1 grid over a 100x50 rect gives x at
 			/// 0, 50, 100 and y at 0, 50.
 			/// </summary>
-			public static Vector3[] Vetricles (Rect rect, Vector2Int gridSize)
+			public static Vector3[] Vertices (Rect rect, Vector2Int gridSize)
 			{
 				Vector2 qSize = rect.size;
 				qSize.x /= gridSize.x;
@@ -45,7 +45,7 @@ namespace Hive.RectGraphics.PixelArt
 
 				// Alternating corner UVs let neighbouring cells share vertices while each cell
 				// still spans the whole tile, mirrored in turn.
-				Vector2[,] patter = new Vector2[,]
+				Vector2[,] pattern = new Vector2[,]
 				{
 					{
 						new Vector2 (tileUV.x, tileUV.y),
@@ -61,7 +61,7 @@ namespace Hive.RectGraphics.PixelArt
 				for (int j = 0; j <= h; j++)
 				for (int l = 0; l <= w; l++)
 				{
-					res[i] = patter [j % 2, l % 2];
+					res[i] = pattern [j % 2, l % 2];
 					i++;
 				}
 				return res;
@@ -147,7 +147,7 @@ namespace Hive.RectGraphics.PixelArt
 					qAbsoluteSize.x /= gridSize.x;
 					qAbsoluteSize.y /= gridSize.y;
 
-					List<Vector3> verticles = new List<Vector3>();
+					List<Vector3> vertices = new List<Vector3>();
 					List<Vector2> uvs = new List<Vector2>();
 					List<int> triangles = new List<int>();
 					List<Color> colors = new List<Color> ();
@@ -170,11 +170,11 @@ namespace Hive.RectGraphics.PixelArt
 								(l + 1) * qAbsoluteSize.x,
 								(j + 1) * qAbsoluteSize.y
 							);
-							AddQuad (rect, uvRect, Color, ref verticles, ref uvs, ref triangles, ref colors);
+							AddQuad (rect, uvRect, Color, ref vertices, ref uvs, ref triangles, ref colors);
 						}
 					}
 
-					_mesh.vertices = verticles.ToArray();
+					_mesh.vertices = vertices.ToArray();
 					_mesh.uv = uvs.ToArray();
 					_mesh.triangles = triangles.ToArray();
 					_mesh.colors = colors.ToArray();
@@ -189,16 +189,16 @@ namespace Hive.RectGraphics.PixelArt
 		}
 
 		private void AddQuad(Vector4 qVert, Vector4 qUV, Color color, 
-			ref List<Vector3> verticles,
+			ref List<Vector3> vertices,
 			ref List<Vector2> uvs,
 			ref List<int> triangles,
 			ref List<Color> colors)
 		{
 			// Quad indices are offset from the vertex count before this quad is added, because the
 			// lists are shared across all cells.
-			int iLocal = verticles.Count;
+			int iLocal = vertices.Count;
 
-			verticles.AddRange(new Vector3[]
+			vertices.AddRange(new Vector3[]
 				{
 					new Vector3 (qVert.x, qVert.y),
 					new Vector3 (qVert.x, qVert.w),
