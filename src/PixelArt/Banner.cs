@@ -40,7 +40,7 @@ namespace PixelArt
         {
             // Subscribes before applying the current state, so both the present and any later
             // premium switch hide the banner.
-            GameData.Instance.OnPremiumAccountChanged += (rw) => RebuildPremiumAccount(rw);
+            GameData.Instance.OnPremiumAccountChanged += (enabled) => RebuildPremiumAccount(enabled);
             RebuildPremiumAccount(GameData.Instance.PremiumAccount);
         }
 
