@@ -64,7 +64,7 @@ public class ScrollScaleV2 : MonoBehaviour
 	{
 		// Right and Top are the lower bounds and Left and Bottom the upper ones, because the
 		// content moves opposite to the view.
-		position = new Vector3 (Help.Clamp(position.x, BorderRight, BorderLeft), Help.Clamp (position.y, BorderTop, BorderBottom), 0f);
+		position = new Vector2 (Help.Clamp(position.x, BorderRight, BorderLeft), Help.Clamp (position.y, BorderTop, BorderBottom));
 
 		_transform.StopAllTweens ();
 

@@ -285,7 +285,7 @@ namespace Geometry {
 
 				if (Vector3.Distance(endPoint, cornerPoint) < threshold) {
 					Vector2 nextPoint = polygonVertices[MoveIndex(startPointIndex, 1, pointCount)];
-					Vector2 cutPoint = Vector3.zero;
+					Vector2 cutPoint = Vector2.zero;
 					if (CalculateLinesCrossPoint(startPoint, endPoint, cornerPoint, nextPoint, out cutPoint)) {
 						endPoint = cutPoint;
 						moved = true;

@@ -27,8 +27,7 @@ namespace Hive.RectGraphics.PixelArt
 				for (int j = 0; j <= gridSize.y; j++)
 					for (int l = 0; l <= gridSize.x; l++)
 					{
-						Vector2 pos = new Vector3(l * qSize.x, j * qSize.y);
-						res [i] = pos;
+						res [i] = new Vector3(l * qSize.x, j * qSize.y);
 						i++;
 					}
 				return res;
@@ -138,7 +137,6 @@ namespace Hive.RectGraphics.PixelArt
 			if (_map != null)
 			{
 				var q = rectTransform.rect;
-				var qOffset = Vector2.zero;
 
 				if(q.width > 0f && q.height > 0f)
 				{
